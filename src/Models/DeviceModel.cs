@@ -30,4 +30,21 @@ namespace TORDALIN.Models
 
         #endregion
     }
+
+    [Serializable]
+    public class SNData
+    {
+        #region 代理...
+
+        public string SN { get; set; }
+        public List<decimal?> Data { get; set; }
+        public DateTime UpdateTime { get; set; }
+
+        /// <summary>
+        /// 30 秒内有更新即在线
+        /// </summary>
+        public bool Online { get { return (DateTime.Now - UpdateTime).TotalSeconds < 30; } }
+
+        #endregion
+    }
 }
