@@ -141,5 +141,23 @@ namespace TORDALIN.Tests
                 Assert.Equal(13, DataContainer.DC.SNList.Count);
             }
         }
+    
+        [Fact]
+        public void SilentDeviceTurnsOfflineOnTheTimer()
+        {
+            using (var form = ShowPanel())
+            {
+                Update("A1", 1m);
+                DataContainer.DC.SNList[0].UpdateTime = DateTime.Now.AddSeconds(-31);
+
+                var tile = Find<UCBlock>(form, "uc0");
+                var until = DateTime.Now.AddSeconds(11);
+                while (tile.BackColor != CommonHelper.Colors[0] && DateTime.Now < until) Application.DoEvents();
+                Assert.Equal(CommonHelper.Colors[0], tile.BackColor);
+
+                Update("B2", 2m);
+                Assert.Equal("1", Text(form, "ColorLabel4"));
+            }
+        }
     }
 }
