@@ -141,7 +141,7 @@ namespace TORDALIN.Tests
                 Assert.Equal(13, DataContainer.DC.SNList.Count);
             }
         }
-    
+
         [Fact]
         public void SilentDeviceTurnsOfflineOnTheTimer()
         {
