@@ -82,6 +82,10 @@ namespace TORDALIN.Tests
                 Assert.Equal("1", Text(form, "ColorLabel2"));
                 Assert.Equal("0", Text(form, "ColorLabel4"));
                 Assert.Equal("Total: 1", Text(form, "mTotalCountLabel"));
+
+                // A closed panel no longer listens to the shared container.
+                form.Dispose();
+                DataContainer.DC.SNUpdate(new APIData { SN = "B2" });
             }
         }
 
@@ -139,6 +143,10 @@ namespace TORDALIN.Tests
 
                 Assert.DoesNotContain(Enumerable.Range(0, 12), i => Find<UCBlock>(form, "uc" + i).Data.SN == "S12");
                 Assert.Equal(13, DataContainer.DC.SNList.Count);
+
+                Find<UCPanel>(form, "UCPanel").RefreshData(true);
+                Assert.Equal("S11", Find<UCBlock>(form, "uc11").Data.SN);
+                Assert.Equal("Total: 13", Text(form, "mTotalCountLabel"));
             }
         }
 

@@ -165,9 +165,8 @@ namespace TORDALIN.UC
             {
                 int i = 0;
 
-                // Assigns devices to tiles by position. SNList must not hold more entries than
-                // Blocks.
-                for (i = 0; i < DC.SNList.Count; i++)
+                // Assigns devices to tiles by position; devices past the last tile get none.
+                for (i = 0; i < DC.SNList.Count && i < Blocks.Count; i++)
                 {
                     var sn = DC.SNList[i];
                     Blocks[i].RefreshData(sn);
@@ -209,6 +208,8 @@ namespace TORDALIN.UC
         {
             if (disposing && (components != null))
             {
+                DC.OnSNUpdateMessage -= DC_OnSNUpdateMessage;
+                DC.OnSNFinishMessage -= DC_OnSNFinishMessage;
                 components.Dispose();
             }
             base.Dispose(disposing);
