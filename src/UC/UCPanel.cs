@@ -1,6 +1,3 @@
-using TORDALIN.Models;
-using TORDALIN.Models;
-
 namespace TORDALIN.UC
 {
     using TORDALIN.Models;
